@@ -1,0 +1,180 @@
+namespace FishFaceTX
+{
+	/// <summary>
+	/// Two-state input that raises an event on each edge it sees between polls.
+	/// </summary>
+	public abstract class BinaryInput : DeviceBase
+	{
+		#region Event
+		private Changed ChangedToTrueEvent;
+		private Changed ChangedToFalseEvent;
+		public event Changed ChangedToTrue
+		{
+			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+       		add {ChangedToTrueEvent += value;}
+       		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+       		remove {ChangedToTrueEvent -= value;}
+		}
+		public event Changed ChangedToFalse
+		{
+			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+       		add {ChangedToFalseEvent += value;}
+       		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+       		remove {ChangedToFalseEvent -= value;}
+		}
+		
+		public delegate void Changed(BinaryInput sender);
+		#endregion
+		#region Konstruktoren
+		public BinaryInput (FishControl fc, Ctr ctrId, Unv InputName) : this(fc, false, ctrId, InputName)
+		{
+		}
+
+		public BinaryInput (FishControl fc, bool WithEvents, Ctr ctrId, Unv InputName) : base(fc, WithEvents, (int)ctrId, (int)InputName)
+		{
+			deviceType = "D5K";
+			// Binary inputs poll every 22 ms by default.
+			threadInterval = 22;
+		}
+		#endregion
+		
+		#region Abstract methods
+		public abstract bool ActualValue {get;}
+		#endregion
+		#region override methods
+		/// <summary>
+		/// The first reading is the baseline and raises no event, so a state that is already set at
+		/// start is not reported.
+		/// </summary>
+		protected override void EventLoop()
+		{
+			// Diese Methode der Basisklasse wird bei instantiierung in die Liste
+			// eingetragen und in einem Thread ausgeführt, wenn withEvent=true ist.
+			// Dies ist nur möglich außerhalb eines ROBOTIS-Bocks. Innerhalb regelt die
+			// ROBOTIS-Block Klasse den Thread.
+			oldValue = ActualValue;
+			while(!tx.NotHalt && !tx.IsESC){
+				actValue = ActualValue;
+				if(actValue != oldValue)
+				{
+					if(actValue){
+						if(ChangedToTrueEvent != null){
+							ChangedToTrueEvent(this);
+							}
+					}
+					else if(ChangedToFalseEvent != null){
+						ChangedToFalseEvent(this);
+						}
+				}
+				oldValue = actValue;
+				System.Threading.Thread.Sleep(threadInterval);
+				}
+		}
+		
+		public override string ConnectorName {
+			
+			get{
+				return ((Unv)connectorNumber).ToString();
+				}
+			}
+		#endregion
+		
+		#region Properties
+		public bool IsFalse {
+			get{
+				return !ActualValue;
+				}
+			}
+		public bool IsTrue{
+			get{
+				return ActualValue;
+				}
+			}
+		#endregion
+		
+		#region methods
+		/// <summary>
+		/// This overload passes no controller, unlike GetInput in D5KInput.
+		/// </summary>
+		public void WaitForTrue()
+   		{
+   			tx.WaitForInput((Unv)connectorNumber, true);
+   		}
+	
+		
+		public void WaitForFalse()
+   		{
+   			tx.WaitForInput((Unv)connectorNumber, false);
+   		}
+		
+		public void WaitForHigh()
+   		{
+   			tx.WaitForHigh((Unv)connectorNumber);
+   		}
+		
+		public void WaitForLow()
+   		{
+   			tx.WaitForLow((Unv)connectorNumber);
+   		}
+		#endregion
+
+
+		#region Variable
+		private bool actValue, oldValue;
+		#endregion
+	}
+
+
+	public class D5KInput : BinaryInput
+	{
+		public D5KInput (FishFaceTX.FishControl fc, Ctr ctrId, Unv InputName) : this(fc, false, ctrId, InputName)
+		{
+		}
+
+		public D5KInput (FishFaceTX.FishControl fc, bool WithEvents, Ctr ctrId, Unv InputName) : base(fc, WithEvents, ctrId, InputName)
+		{
+			deviceType = "D5K";
+		}
+		
+		#region Abstract wrapper
+		public override bool ActualValue {
+			get{
+				return tx.GetInput((Ctr)ControllerNumber, (Unv)connectorNumber);
+				}
+			}
+		#endregion
+		}
+
+		public class PushButton : D5KInput
+		{
+		public PushButton (FishFaceTX.FishControl fc, Ctr ctrId, Unv InputName) : this(fc, false, ctrId, InputName)
+		{
+		}
+
+		public PushButton (FishFaceTX.FishControl fc, bool WithEvents, Ctr ctrId, Unv InputName) :	base(fc, WithEvents, ctrId, InputName)
+		{
+		}
+		}
+
+		public class PhotoTransistor : D5KInput
+		{
+			public PhotoTransistor (FishFaceTX.FishControl fc, Ctr ctrId, Unv InputName) : this(fc, false, ctrId, InputName)
+		{
+		}
+
+		public PhotoTransistor (FishFaceTX.FishControl fc, bool WithEvents, Ctr ctrId, Unv InputName) : base(fc, WithEvents, ctrId, InputName)
+		{
+		}
+		}
+
+		public class ReedContact : D5KInput
+		{
+			public ReedContact (FishFaceTX.FishControl fc, Ctr ctrId, Unv InputName) : this(fc, false, ctrId, InputName)
+		{
+		}
+
+		public ReedContact (FishFaceTX.FishControl fc, bool WithEvents, Ctr ctrId, Unv InputName) : base(fc, WithEvents, ctrId, InputName)
+		{
+		}
+	}
+}

@@ -1,0 +1,157 @@
+using FishFaceTX;
+using Microsoft.VisualBasic;
+using System;
+using System.Runtime.InteropServices;
+using System.Threading;
+
+namespace TxExplorerVBdeLuxe
+{
+    static class TxExplorerVBdeLuxe
+    {
+        private static Thread blinkThread;
+
+        public struct FahrAuftrag
+        {
+            public Dir rDir;
+            public int rSpeed;
+            public Dir lDir;
+            public int lSpeed;
+
+            public FahrAuftrag(Dir rD, int rS, Dir lD, int lS)
+            {
+                // This zeroes every field first, so the struct is fully assigned before the
+                // parameters are copied in.
+                this = new FahrAuftrag(); // Initialisierung Default-Ctor
+                rDir = rD;
+                rSpeed = rS;
+                lDir = lD;
+                lSpeed = lS;
+            }
+        }
+
+        private struct JoyInfoEx
+        {
+            public uint dwSize;
+            public uint dwFlags;
+            public uint dwXpos;
+            public uint dwYpos;
+            public uint dwZpos;
+            public uint dwRpos;
+            public uint dwUpos;
+            public uint dwVpos;
+            public uint dwButtons;
+            public uint dwButtonNumber;
+            public uint dwPOV;
+            public uint dwReserved1;
+            public uint dwReserved2;
+        }
+
+        private const Mot mRechteRaupe = Mot.MOTOR_0;
+        private const Mot mLinkeRaupe = Mot.MOTOR_1;
+        private const Dir dVor = Dir.FORWARD;
+        private const Dir dRuck = Dir.BACKWARD;
+        private const int SpeedOff = 0;
+        private const int SpeedFull = 8;
+        private const int SpeedHalf = 6;
+        private const Unv uPhotoW = Unv.UNIVERSAL_0;
+        private const Out oBlauL = Out.OUTPUT_4;
+        private const Out oLampen = Out.OUTPUT_6;
+        private const int LampenAn = 555;
+        private const int LampenAus = 500;
+
+        private static FishFaceTX.FishFace tx = new FishFaceTX.FishFace();
+        /// <summary>
+        /// The array is indexed [x, y] from the stick position, giving direction and base speed for
+        /// each track.
+        /// </summary>
+        private static FahrAuftrag[,] fa = new FahrAuftrag[4, 4];
+        private static JoyInfoEx ji = new JoyInfoEx();
+        private static bool Blinken = false;
+
+        // http://msdn.microsoft.com/library/en-us/feedback/default.asp?URL=/library/en-us/joystk/htm/_win32_joyinfoex.asp
+
+        [DllImport("winmm.dll", CharSet = CharSet.Ansi, SetLastError = true, ExactSpelling = true)]
+        private static extern uint joyGetPosEx(uint uJoyID, ref JoyInfoEx ji);
+        private const uint JOYERR_NOERROR = 0;
+        private const uint JoyReturnButtons = 0x0080;
+        private const uint JoyReturnCentered = 0x0400;
+        private const uint JoyReturnPOV = 0x0040;
+        private const uint JoyReturnR = 0x0008;
+        private const uint JoyReturnU = 0x0010;
+        private const uint JoyReturnV = 0x0020;
+        private const uint JoyReturnX = 0x0001;
+        private const uint JoyReturnY = 0x0002;
+        private const uint JoyReturnZ = 0x0004;
+        private const uint JoyReturnAll = JoyReturnX | JoyReturnY | JoyReturnZ | JoyReturnR
+            | JoyReturnU | JoyReturnV | JoyReturnPOV | JoyReturnButtons;
+
+        public static void Action()
+        {
+            do
+            {
+                // A nonzero result means no joystick could be read, so the loop ends without
+                // touching the motors.
+                if (joyGetPosEx(0, ref ji) != 0)
+                {
+                    Console.Write("Kein JoyStick da");
+                    break;
+                }
+                // Dividing the 0..65535 axis range by 29000 and rounding gives an index of 0, 1 or
+                // 2, so only the first three rows and columns of fa are reached. For example,
+                // 32768 gives 1 and 65535 gives 2.
+                int x = checked((int)Math.Round(ji.dwXpos / 29000.0));
+                int y = checked((int)Math.Round(ji.dwYpos / 29000.0));
+                // This maps the throttle inversely to 32..0. Z=0 gives 32, and Z=65535 gives
+                // 32-32=0.
+                int z = checked((int)Math.Round(32 - ji.dwZpos / 2048.0)); // 2 ^ 16 / 32 == 2048
+
+                // The motor value is speed times throttle plus 256. For example, SpeedFull 8 with
+                // z=32 gives 512, and any speed with z=0 gives 256.
+                tx.SetMotor(mRechteRaupe, fa[x, y].rDir, checked(fa[x, y].rSpeed * z + 256));
+                tx.SetMotor(mLinkeRaupe, fa[x, y].lDir, checked(fa[x, y].lSpeed * z + 256));
+                if ((ji.dwButtons & 2) > 0)
+                {
+                    // This polls every 55 ms until bit 4 of the button mask clears, so one press
+                    // toggles Blinken only once.
+                    do
+                    {
+                        tx.Pause(55);
+                        joyGetPosEx(0, ref ji);
+                    } while ((ji.dwButtons & 4) > 0);
+                    Blinken = (Blinken != true);
+                }
+                int Licht = tx.GetAnalog(uPhotoW);
+                // The gap between LampenAus and LampenAn is a hysteresis band. Readings from 500
+                // to 555 leave the headlamps unchanged, which keeps them from flickering near the
+                // threshold.
+                if (Licht > LampenAn)
+                    tx.SetLamp(oLampen, Dir.FORWARD);
+                else if (Licht < LampenAus)
+                    tx.SetLamp(oLampen, Dir.OFF);
+
+                tx.Pause(123);
+            } while (!tx.Finish());
+        }
+
+        public static void executeBlinken()
+        {
+            // This runs on its own thread and shares Blinken with Action. One blink period is 444
+            // ms on plus 333 ms off.
+            while (!tx.Finish())
+            {
+                if (Blinken)
+                {
+                    tx.SetLamp(oBlauL, Dir.FORWARD);
+                    Thread.Sleep(444);
+                    tx.SetLamp(oBlauL, Dir.OFF);
+                    Thread.Sleep(333);
+                }
+                else
+                {
+                    tx.SetLamp(oBlauL, Dir.OFF);
+                    Thread.Sleep(333);
+                }
+            }
+        }
+    }
+}
