@@ -2,6 +2,8 @@ using System.Threading;
 
 namespace FishFaceTX
 {
+  public enum AnalogState { Undef, Low, Normal, High }
+
   #region Analog Input
 
   /// <summary>

@@ -1,5 +1,7 @@
 namespace FishFaceTX
 {
+	public enum Steering { TurnLeft, BackLeft, StopLeft, SlightLeft, Straight, SlightRight, StopRight, BackRight, TurnRight }
+
 	/// <summary>
 	/// Two encoder motors driven as a pair. This device has no events, so EventLoop is never
 	/// started for it.

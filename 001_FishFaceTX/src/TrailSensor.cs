@@ -1,5 +1,7 @@
 namespace FishFaceTX
 {
+	public enum TrailState { Undef, Left, Right, OnTrail, OffTrail }
+
 	/// <summary>
 	/// Combines two track inputs into one trail state and raises an event for each change of state.
 	/// </summary>

@@ -33,11 +33,11 @@ namespace RadarTurm
 			tx.OpenController("COM4");
 			Console.WriteLine("gestartet");
 
-			// Turn in direction RM1 until input 1 trips, then stop, so that Pos 0 begins at that
+			// Turn in direction Left until input 1 trips, then stop, so that Pos 0 begins at that
 			// point.
-			tx.SetMotor(FishFaceTX.Mot.FFT_M1, FishFaceTX.Dir.FFT_RM1);
-			tx.WaitForInput(FishFaceTX.Unv.FFT_IN_1);
-			tx.SetMotor(FishFaceTX.Mot.FFT_M1, FishFaceTX.Dir.FFT_RM0);
+			tx.SetMotor(FishFaceTX.Mot.M1, FishFaceTX.Dir.Left);
+			tx.WaitForInput(FishFaceTX.Unv.I1);
+			tx.SetMotor(FishFaceTX.Mot.M1, FishFaceTX.Dir.Off);
 			
 			// Hochfahren
 			while (!(tx.Finish()))
@@ -47,11 +47,11 @@ namespace RadarTurm
 				// turns.
 				for (int Pos = 0; Pos <= 101; Pos += SchrittWeite)
 				{
-					Distance(FishFaceTX.Dir.FFT_RM2, Pos);
+					Distance(FishFaceTX.Dir.Right, Pos);
 				}
 				for (int Pos = 100; Pos >= 0; Pos += -SchrittWeite)
 				{
-					Distance(FishFaceTX.Dir.FFT_RM1, Pos);
+					Distance(FishFaceTX.Dir.Left, Pos);
 				}
 			}
 			
@@ -73,16 +73,16 @@ namespace RadarTurm
 			//Messung
 			if (Dist < DistLimit)
 			{
-				tx.SetLamp(FishFaceTX.Out.FFT_OUT_2, FishFaceTX.Dir.FFT_RM1);
+				tx.SetLamp(FishFaceTX.Out.O2, FishFaceTX.Dir.Left);
 			}
 			else
 			{
-				tx.SetLamp(FishFaceTX.Out.FFT_OUT_2, FishFaceTX.Dir.FFT_RM0);
+				tx.SetLamp(FishFaceTX.Out.O2, FishFaceTX.Dir.Off);
 			}
 			Console.WriteLine("Position : {0:000} Radarwert : {1:0000}", Pos, Dist);
 			
-			tx.StartRobMotor(FishFaceTX.Mot.FFT_M1, Turn, 512, SchrittWeite);
-			tx.WaitForMotor(FishFaceTX.Mot.FFT_M1);
+			tx.StartRobMotor(FishFaceTX.Mot.M1, Turn, 512, SchrittWeite);
+			tx.WaitForMotor(FishFaceTX.Mot.M1);
 		}
 	}
 }

@@ -7,8 +7,8 @@ namespace TxExplorer
 {
     public partial class MainExplorer : Form
     {
-        const Mot rRaupe = Mot.Rechte, lRaupe = Mot.Linke;
-        const Dir vSpur = Dir.Vor, rSpur = Dir.Ruck;
+        const Mot rRaupe = Mot.M1, lRaupe = Mot.M2;
+        const Dir vSpur = Dir.Left, rSpur = Dir.Right;
 
         const int SpeedOff = 0;
         const int SpeedFull = 8;
@@ -78,7 +78,7 @@ namespace TxExplorer
             fa[0, 1] = new FahrAuftrag(vSpur, SpeedHalf, rSpur, SpeedHalf);
             fa[0, 2] = new FahrAuftrag(rSpur, SpeedHalf, rSpur, SpeedFull);
             fa[1, 0] = new FahrAuftrag(vSpur, SpeedFull, vSpur, SpeedFull);
-            fa[1, 1] = new FahrAuftrag(Dir.Stop, SpeedOff, Dir.Stop, SpeedOff);
+            fa[1, 1] = new FahrAuftrag(Dir.Off, SpeedOff, Dir.Off, SpeedOff);
             fa[1, 2] = new FahrAuftrag(rSpur, SpeedFull, rSpur, SpeedFull);
             fa[2, 0] = new FahrAuftrag(vSpur, SpeedHalf, vSpur, SpeedFull);
             fa[2, 1] = new FahrAuftrag(rSpur, SpeedHalf, vSpur, SpeedHalf);

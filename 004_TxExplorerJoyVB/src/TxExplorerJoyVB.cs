@@ -9,8 +9,8 @@ namespace TxExplorerJoyVB
     {
         const Mot mRechteRaupe = Mot.M1;
         const Mot mLinkeRaupe = Mot.M2;
-        const Dir dVor = Dir.Vor;
-        const Dir dRuck = Dir.Ruck;
+        const Dir dVor = Dir.Left;
+        const Dir dRuck = Dir.Right;
         const int SpeedOff = 0;
         const int SpeedFull = 8;
         const int SpeedHalf = 6;
@@ -72,6 +72,23 @@ namespace TxExplorerJoyVB
 
         static FahrAuftrag[,] fa = new FahrAuftrag[4, 4];
         static JoyInfoEx ji = new JoyInfoEx();
+
+        public static void Main()
+        {
+            // Indexed [x, y]; the centre [1, 1] stops both tracks.
+            fa[0, 0] = new FahrAuftrag(dVor, SpeedFull, dVor, SpeedHalf);
+            fa[0, 1] = new FahrAuftrag(dVor, SpeedHalf, dRuck, SpeedHalf);
+            fa[0, 2] = new FahrAuftrag(dRuck, SpeedHalf, dRuck, SpeedFull);
+            fa[1, 0] = new FahrAuftrag(dVor, SpeedFull, dVor, SpeedFull);
+            fa[1, 1] = new FahrAuftrag(Dir.Off, SpeedOff, Dir.Off, SpeedOff);
+            fa[1, 2] = new FahrAuftrag(dRuck, SpeedFull, dRuck, SpeedFull);
+            fa[2, 0] = new FahrAuftrag(dVor, SpeedHalf, dVor, SpeedFull);
+            fa[2, 1] = new FahrAuftrag(dRuck, SpeedHalf, dVor, SpeedHalf);
+            fa[2, 2] = new FahrAuftrag(dRuck, SpeedHalf, dRuck, SpeedFull);
+            tx.OpenController("COM25");
+            Action();
+            tx.CloseController();
+        }
 
         public static void Action()
         {

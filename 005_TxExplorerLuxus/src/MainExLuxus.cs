@@ -8,8 +8,8 @@ namespace TxExplorerLuxus
   {
     const Mot mRechteRaupe = Mot.M1;
     const Mot mLinkeRaupe = Mot.M2;
-    const Dir dVor = Dir.Lin;
-    const Dir dRuck = Dir.Her;
+    const Dir dVor = Dir.Left;
+    const Dir dRuck = Dir.Right;
 
     const int SpeedOff = 0, SpeedFull = 8, SpeedHalf = 6;
 
@@ -31,7 +31,7 @@ namespace TxExplorerLuxus
       fa[0,1] = new FahrAuftrag(dVor, SpeedHalf, dRuck, SpeedHalf);
       fa[0,2] = new FahrAuftrag(dRuck, SpeedHalf, dRuck, SpeedFull);
       fa[1,0] = new FahrAuftrag(dVor, SpeedFull, dVor, SpeedFull);
-      fa[1,1] = new FahrAuftrag(Dir.Stp, SpeedOff, Dir.Stp, SpeedOff);
+      fa[1,1] = new FahrAuftrag(Dir.Off, SpeedOff, Dir.Off, SpeedOff);
       fa[1,2] = new FahrAuftrag(dRuck, SpeedFull, dRuck, SpeedFull);
       fa[2,0] = new FahrAuftrag(dVor, SpeedHalf, dVor, SpeedFull);
       fa[2,1] = new FahrAuftrag(dRuck, SpeedHalf, dVor, SpeedHalf);
@@ -144,7 +144,7 @@ namespace TxExplorerLuxus
           {
             tmrBlau.Enabled  = false;
             // A tick may have left the blue lamp lit, so it is switched off explicitly.
-            tx.SetLamp(oBlauL, Dir.Stp);
+            tx.SetLamp(oBlauL, Dir.Off);
           }
           else
             tmrBlau.Enabled  = true;
@@ -154,9 +154,9 @@ namespace TxExplorerLuxus
         // Between 500 and 555 the headlamps keep their state; this gap stops flicker near the
         // threshold.
         if (analogVal > LampenAn)
-          tx.SetLamp(oLampen, Dir.Lin);
+          tx.SetLamp(oLampen, Dir.Left);
         else if (analogVal < LampenAus)
-          tx.SetLamp(oLampen, Dir.Stp);
+          tx.SetLamp(oLampen, Dir.Off);
         tx.Pause(123);
       }
       lblHinweis.Text = "Das war's";
@@ -166,9 +166,9 @@ namespace TxExplorerLuxus
     {
       BlauAn = !BlauAn;
       if (BlauAn)
-        tx.SetLamp(oBlauL, Dir.Lin);
+        tx.SetLamp(oBlauL, Dir.Left);
       else
-        tx.SetLamp(oBlauL, Dir.Stp);
+        tx.SetLamp(oBlauL, Dir.Off);
     }
   }
 }

@@ -46,16 +46,16 @@ namespace TxExplorerVBdeLuxe
             public uint dwReserved2;
         }
 
-        private const Mot mRechteRaupe = Mot.MOTOR_0;
-        private const Mot mLinkeRaupe = Mot.MOTOR_1;
-        private const Dir dVor = Dir.FORWARD;
-        private const Dir dRuck = Dir.BACKWARD;
+        private const Mot mRechteRaupe = Mot.M1;
+        private const Mot mLinkeRaupe = Mot.M2;
+        private const Dir dVor = Dir.Left;
+        private const Dir dRuck = Dir.Right;
         private const int SpeedOff = 0;
         private const int SpeedFull = 8;
         private const int SpeedHalf = 6;
-        private const Unv uPhotoW = Unv.UNIVERSAL_0;
-        private const Out oBlauL = Out.OUTPUT_4;
-        private const Out oLampen = Out.OUTPUT_6;
+        private const Unv uPhotoW = Unv.I1;
+        private const Out oBlauL = Out.O5;
+        private const Out oLampen = Out.O7;
         private const int LampenAn = 555;
         private const int LampenAus = 500;
 
@@ -84,6 +84,29 @@ namespace TxExplorerVBdeLuxe
         private const uint JoyReturnZ = 0x0004;
         private const uint JoyReturnAll = JoyReturnX | JoyReturnY | JoyReturnZ | JoyReturnR
             | JoyReturnU | JoyReturnV | JoyReturnPOV | JoyReturnButtons;
+
+        public static void Main()
+        {
+            fa[0, 0] = new FahrAuftrag(dVor, SpeedFull, dVor, SpeedHalf);
+            fa[0, 1] = new FahrAuftrag(dVor, SpeedHalf, dRuck, SpeedHalf);
+            fa[0, 2] = new FahrAuftrag(dRuck, SpeedHalf, dRuck, SpeedFull);
+            fa[1, 0] = new FahrAuftrag(dVor, SpeedFull, dVor, SpeedFull);
+            fa[1, 1] = new FahrAuftrag(Dir.Off, SpeedOff, Dir.Off, SpeedOff);
+            fa[1, 2] = new FahrAuftrag(dRuck, SpeedFull, dRuck, SpeedFull);
+            fa[2, 0] = new FahrAuftrag(dVor, SpeedHalf, dVor, SpeedFull);
+            fa[2, 1] = new FahrAuftrag(dRuck, SpeedHalf, dVor, SpeedHalf);
+            fa[2, 2] = new FahrAuftrag(dRuck, SpeedHalf, dRuck, SpeedFull);
+            // joyGetPosEx needs dwSize and dwFlags set before the first call.
+            ji.dwSize = (uint)Marshal.SizeOf(typeof(JoyInfoEx));
+            ji.dwFlags = JoyReturnAll;
+            tx.OpenController("COM25");
+            // Background thread, so that the program ends with Action.
+            blinkThread = new Thread(executeBlinken);
+            blinkThread.IsBackground = true;
+            blinkThread.Start();
+            Action();
+            tx.CloseController();
+        }
 
         public static void Action()
         {
@@ -125,9 +148,9 @@ namespace TxExplorerVBdeLuxe
                 // to 555 leave the headlamps unchanged, which keeps them from flickering near the
                 // threshold.
                 if (Licht > LampenAn)
-                    tx.SetLamp(oLampen, Dir.FORWARD);
+                    tx.SetLamp(oLampen, Dir.Left);
                 else if (Licht < LampenAus)
-                    tx.SetLamp(oLampen, Dir.OFF);
+                    tx.SetLamp(oLampen, Dir.Off);
 
                 tx.Pause(123);
             } while (!tx.Finish());
@@ -141,14 +164,14 @@ namespace TxExplorerVBdeLuxe
             {
                 if (Blinken)
                 {
-                    tx.SetLamp(oBlauL, Dir.FORWARD);
+                    tx.SetLamp(oBlauL, Dir.Left);
                     Thread.Sleep(444);
-                    tx.SetLamp(oBlauL, Dir.OFF);
+                    tx.SetLamp(oBlauL, Dir.Off);
                     Thread.Sleep(333);
                 }
                 else
                 {
-                    tx.SetLamp(oBlauL, Dir.OFF);
+                    tx.SetLamp(oBlauL, Dir.Off);
                     Thread.Sleep(333);
                 }
             }
