@@ -530,7 +530,7 @@ namespace FishFaceTX
 		
 		public string ImpulseSwitchName{
 			get {
-				return impulseTaster.ControllerName;
+				return impulseTaster.ConnectorName;
 				}
 			}
 		#endregion

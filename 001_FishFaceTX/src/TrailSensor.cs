@@ -87,28 +87,28 @@ namespace FishFaceTX
 				}
 			}
 		/// <summary>
-		/// These properties return false when the named pattern is present, so TrailPosition picks
-		/// the first check that does not match: IsLeft is false only for left true and right false.
+		/// Each property is true when its pattern is present, so TrailPosition picks the first check
+		/// that matches: IsLeft is true only for left true and right false.
 		/// </summary>
 		public bool IsLeft
 		{
 			get{
-				return (trackLeft.IsTrue && trackRight.IsFalse) ? false : true;
+				return (trackLeft.IsTrue && trackRight.IsFalse) ? true : false;
 				}
 			}
 		public bool IsRight{
 			get{
-				return (trackLeft.IsFalse && trackRight.IsTrue) ? false : true;
+				return (trackLeft.IsFalse && trackRight.IsTrue) ? true : false;
 				}
 			}
 		public bool IsOnTrail{
 			get{
-				return (trackLeft.IsFalse && trackRight.IsFalse) ? false : true;
+				return (trackLeft.IsFalse && trackRight.IsFalse) ? true : false;
 				}
 			}
 		public bool IsOffTrail{
 			get{
-				return (trackLeft.IsTrue && trackRight.IsTrue) ? false : true;
+				return (trackLeft.IsTrue && trackRight.IsTrue) ? true : false;
 				}
 			}
 		public TrailState TrailPosition{

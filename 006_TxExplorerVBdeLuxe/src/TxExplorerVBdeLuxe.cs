@@ -134,13 +134,13 @@ namespace TxExplorerVBdeLuxe
                 tx.SetMotor(mLinkeRaupe, fa[x, y].lDir, checked(fa[x, y].lSpeed * z + 256));
                 if ((ji.dwButtons & 2) > 0)
                 {
-                    // This polls every 55 ms until bit 4 of the button mask clears, so one press
-                    // toggles Blinken only once.
+                    // This polls every 55 ms until button 2 is released, so one press toggles
+                    // Blinken only once.
                     do
                     {
                         tx.Pause(55);
                         joyGetPosEx(0, ref ji);
-                    } while ((ji.dwButtons & 4) > 0);
+                    } while ((ji.dwButtons & 2) > 0);
                     Blinken = (Blinken != true);
                 }
                 int Licht = tx.GetAnalog(uPhotoW);

@@ -63,6 +63,7 @@ namespace FishFaceTX.Tests
 			arm.Stop();
 			Assert.InRange(arm.ActualPosition, 1, 79);
 			Assert.Equal("M1 Left 512\nM1 Off\nM1 Right 512\nM1 Off\nM1 Right 512\nM1 Off\nM1 Left 512\nM1 Off\nM1 Left 512\nM1 Off\n", Err);
+			Assert.Equal("C1", arm.ImpulseSwitchName);
 			fc.DisConnect();
 		}
 
@@ -139,6 +140,31 @@ namespace FishFaceTX.Tests
 			drive.Stop();
 			Assert.Equal("M1 Right 400\nM2 Left 400\nM1 Left 512\nM2 Off\nM1 Off\n", Err);
 			fc.DisConnect();
+		}
+
+		[Fact]
+		public void TrailSensor_ReportsEachOfTheFourPatterns()
+		{
+			TrailSensor trail = new TrailSensor(fc, true, Ctr.Main, Unv.I6, Unv.I7);
+			List<TrailState> events = new List<TrailState>();
+			trail.ChangedToLeft += delegate { lock (events) events.Add(TrailState.Left); };
+			trail.ChangedToRight += delegate { lock (events) events.Add(TrailState.Right); };
+			trail.ChangedToTrail += delegate { lock (events) events.Add(TrailState.OnTrail); };
+			trail.ChangedToOff += delegate { lock (events) events.Add(TrailState.OffTrail); };
+			Connect("I6 1");
+			Assert.Equal(TrailState.Left, trail.TrailPosition);
+			WaitFor(() => events.Count == 1);
+			Write("COM4", "I7 1");
+			Assert.Equal(TrailState.Right, trail.TrailPosition);
+			WaitFor(() => events.Count == 2);
+			Write("COM4", "");
+			Assert.Equal(TrailState.OnTrail, trail.TrailPosition);
+			WaitFor(() => events.Count == 3);
+			Write("COM4", "I6 1\nI7 1");
+			Assert.Equal(TrailState.OffTrail, trail.TrailPosition);
+			WaitFor(() => events.Count == 4);
+			fc.DisConnect();
+			Assert.Equal(new[] { TrailState.Left, TrailState.Right, TrailState.OnTrail, TrailState.OffTrail }, events.ToArray());
 		}
 
 		[Fact]

@@ -114,13 +114,20 @@ namespace FishFaceTX.Tests
 		}
 
 		[Fact]
-		public void TxExplorerVBdeLuxe_DrivesAndSwitchesHeadlamps()
+		public void TxExplorerVBdeLuxe_DrivesSwitchesHeadlampsAndBlinksOncePerPress()
 		{
 			Write("COM25", "I1 600");
 			Write("JOY0", "0 0 0 0");
 			Thread t = Start("TxExplorerVBdeLuxe");
 			WaitFor(() => Err.Contains("M1 Left 512\nM2 Left 448\n"));
 			WaitFor(() => Err.Contains("O7 Left"));
+
+			// Held over several passes, button 2 toggles the blinking once, on its release.
+			Write("JOY0", "0 0 0 2");
+			Thread.Sleep(1000);
+			Assert.DoesNotContain("O5", Err);
+			Write("JOY0", "0 0 0 0");
+			WaitFor(() => Err.Contains("O5 Left\n"));
 			Write("COM25", "ESC 1");
 			Assert.Null(Ended(t));
 		}
