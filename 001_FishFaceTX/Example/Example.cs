@@ -9,7 +9,7 @@ namespace FishFaceTXExample
 	{
 		static void Main()
 		{
-			FishControl fc = new FishFaceTX.FishControl();
+			FishControl fc = new FishControl();
 			PushButton taster = new PushButton(fc, true, Ctr.Main, Unv.I2);
 			taster.ChangedToTrue += delegate(BinaryInput sender) { Console.WriteLine(sender + " pressed"); };
 			Motor motor = new Motor(fc, Ctr.Main, Mot.M2);

@@ -7,7 +7,6 @@ namespace FishFaceTX
 	{
 		public EncoderMotor(FishControl fc, Ctr ctrId, Mot MotName) : base(fc, ctrId, MotName)
 		{
-			deviceType = "EncoderMotor";
 		}
 
 		public int ImpulseSwitchNr {

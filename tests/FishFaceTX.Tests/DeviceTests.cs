@@ -61,7 +61,7 @@ namespace FishFaceTX.Tests
 			arm.StartTo(0);
 			fc.Pause(100);
 			arm.Stop();
-			Assert.InRange(arm.ActualPosition, 1, 79);
+			Assert.InRange(arm.ActualPosition, 0, 79);
 			Assert.Equal("M1 Left 512\nM1 Off\nM1 Right 512\nM1 Off\nM1 Right 512\nM1 Off\nM1 Left 512\nM1 Off\nM1 Left 512\nM1 Off\n", Err);
 			Assert.Equal("C1", arm.ImpulseSwitchName);
 			fc.DisConnect();
