@@ -87,12 +87,7 @@ namespace FishFaceTX
 		public void Pause(int mSek)
 		{
 			uint start = GetTickCount();
-			while (GetTickCount() - start < mSek && !Finish())
-			{
-				if (Application.OpenForms.Count > 0)
-					Application.DoEvents();
-				Thread.Sleep(10);
-			}
+			WaitUntil(() => GetTickCount() - start >= mSek);
 		}
 
 		public void SetMotor(Mot m, Dir d)
@@ -189,7 +184,7 @@ namespace FishFaceTX
 
 		public bool GetTrack(Ctr c, Unv u)
 		{
-			return GetAnalog(c, u) != 0;
+			return GetInput(c, u);
 		}
 
 		public int GetAnalog(Unv u)
@@ -273,7 +268,11 @@ namespace FishFaceTX
 		private void WaitUntil(Func<bool> done)
 		{
 			while (!done() && !Finish())
-				Pause(10);
+			{
+				if (Application.OpenForms.Count > 0)
+					Application.DoEvents();
+				Thread.Sleep(10);
+			}
 		}
 
 		private void Start(Mot m, Dir d, int speed, int count, bool endSwitch, bool clear)
