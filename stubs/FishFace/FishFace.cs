@@ -328,7 +328,10 @@ namespace FishFaceTX
 			string path = portFile;
 			if (path == null || !File.Exists(path))
 				return 0;
-			foreach (string line in File.ReadAllLines(path))
+			string[] lines;
+			using (StreamReader r = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+				lines = r.ReadToEnd().Split('\n');
+			foreach (string line in lines)
 			{
 				string[] part = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 				if (part.Length == 2 && part[0] == name)

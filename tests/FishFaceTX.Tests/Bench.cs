@@ -53,7 +53,9 @@ namespace FishFaceTX.Tests
 
 		protected static void Write(string file, string text)
 		{
-			File.WriteAllText(file, text);
+			// The stand-in reads the file on other threads of this process, which Mono checks.
+			using (StreamWriter w = new StreamWriter(new FileStream(file, FileMode.Create, FileAccess.Write, FileShare.ReadWrite)))
+				w.Write(text);
 		}
 
 		protected void WaitFor(Func<bool> done)

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using Xunit;
 
 namespace FishFaceTX.Tests
@@ -101,13 +100,13 @@ namespace FishFaceTX.Tests
 			Motor motor = new Motor(fc, Ctr.Main, Mot.M3);
 			D5KInput stop = new D5KInput(fc, Ctr.Main, Unv.I3);
 			Connect("");
-			Stopwatch watch = Stopwatch.StartNew();
+			uint start = FishFace.GetTickCount();
 			motor.BackwardTime(300, 200);
-			Assert.InRange(watch.ElapsedMilliseconds, 200, 2000);
+			Assert.InRange(FishFace.GetTickCount() - start, 200u, 2000u);
 			Write("COM4", "I3 1");
-			watch.Restart();
+			start = FishFace.GetTickCount();
 			motor.ForwardTime(512, 5000, stop);
-			Assert.InRange(watch.ElapsedMilliseconds, 0, 2000);
+			Assert.InRange(FishFace.GetTickCount() - start, 0u, 2000u);
 			Assert.Equal("M3 Right 300\nM3 Off\nM3 Left 512\nM3 Off\n", Err);
 			Assert.Equal(Dir.Off, motor.State);
 			fc.DisConnect();
