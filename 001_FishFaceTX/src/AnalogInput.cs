@@ -134,39 +134,41 @@ namespace FishFaceTX
       while (!tx.NotHalt && !tx.IsESC)
       {
         actValue = ActualValue;
+        // Each handler is read once, so that one removed meanwhile leaves no null to call.
+        Limit handler;
         // Each range event fires only on a transition. oldState remembers the last range reported,
         // so a steady reading raises nothing further.
         if (actValue < limitLow && oldState != AnalogState.Low)
         {
           oldState = AnalogState.Low;
-          if (onChangedToLow != null)
+          if ((handler = onChangedToLow) != null)
           {
-            onChangedToLow(this, actValue);
+            handler(this, actValue);
           }
         }
         else
           if (actValue > limitHigh && oldState != AnalogState.High)
           {
             oldState = AnalogState.High;
-            if (onChangedToHigh != null)
+            if ((handler = onChangedToHigh) != null)
             {
-              onChangedToHigh(this, actValue);
+              handler(this, actValue);
             }
           }
           else
             if (actValue < limitHigh && actValue > limitLow && oldState != AnalogState.Normal)
             {
               oldState = AnalogState.Normal;
-              if (onChangedToNormal != null)
+              if ((handler = onChangedToNormal) != null)
               {
-                onChangedToNormal(this, actValue);
+                handler(this, actValue);
               }
             }
 
         // Raised on every cycle, whether or not the range changed.
-        if (onCurrentValue != null)
+        if ((handler = onCurrentValue) != null)
         {
-          onCurrentValue(this, actValue);
+          handler(this, actValue);
         }
 
         // Also sets the pace of CurrentValue, about 22 calls per second at 44 ms.

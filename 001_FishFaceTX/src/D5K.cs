@@ -57,13 +57,15 @@ namespace FishFaceTX
 				actValue = ActualValue;
 				if(actValue != oldValue)
 				{
+					// Each handler is read once, so that one removed meanwhile leaves no null to call.
+					Changed handler;
 					if(actValue){
-						if(ChangedToTrueEvent != null){
-							ChangedToTrueEvent(this);
+						if((handler = ChangedToTrueEvent) != null){
+							handler(this);
 							}
 					}
-					else if(ChangedToFalseEvent != null){
-						ChangedToFalseEvent(this);
+					else if((handler = ChangedToFalseEvent) != null){
+						handler(this);
 						}
 				}
 				oldValue = actValue;
@@ -94,17 +96,17 @@ namespace FishFaceTX
 		
 		#region methods
 		/// <summary>
-		/// This overload passes no controller, unlike GetInput in D5KInput.
+		/// Waits on the input of this device's controller, as GetInput in D5KInput reads it.
 		/// </summary>
 		public void WaitForTrue()
    		{
-   			tx.WaitForInput((Unv)connectorNumber, true);
+   			tx.WaitForInput((Ctr)controllerNumber, (Unv)connectorNumber, true);
    		}
 	
 		
 		public void WaitForFalse()
    		{
-   			tx.WaitForInput((Unv)connectorNumber, false);
+   			tx.WaitForInput((Ctr)controllerNumber, (Unv)connectorNumber, false);
    		}
 		
 		public void WaitForHigh()

@@ -124,8 +124,8 @@ namespace FishFaceTX
 					tx.SetMotor((Ctr)leftMotor.ControllerNumber, (Mot)leftMotor.ConnectorNumber, Dir.Off);
 					break;
 				case Steering.BackLeft:
-					tx.SetMotor((Ctr)rightMotor.ControllerNumber, (Mot)rightMotor.ConnectorNumber, Dir.Left, low);
-					rightMotor.Forward(Speed, Impulse);
+					tx.SetMotor((Ctr)rightMotor.ControllerNumber, (Mot)rightMotor.ConnectorNumber, Dir.Right, low);
+					leftMotor.Forward(Speed, Impulse);
 					tx.SetMotor((Ctr)rightMotor.ControllerNumber, (Mot)rightMotor.ConnectorNumber, Dir.Off);
 					break;
 				case Steering.StopLeft:
@@ -178,11 +178,11 @@ namespace FishFaceTX
 					break;
 				case Steering.BackLeft:
 					tx.SetMotor((Ctr)rightMotor.ControllerNumber, (Mot)rightMotor.ConnectorNumber, Dir.Left, low);
-					rightMotor.Backward(Speed, Impulse);
+					leftMotor.Backward(Speed, Impulse);
 					tx.SetMotor((Ctr)rightMotor.ControllerNumber, (Mot)rightMotor.ConnectorNumber, Dir.Off);
 					break;
 				case Steering.StopLeft:
-					tx.SetMotor((Ctr)rightMotor.ControllerNumber, (Mot)rightMotor.ConnectorNumber, Dir.Off);
+					tx.SetMotor((Ctr)leftMotor.ControllerNumber, (Mot)leftMotor.ConnectorNumber, Dir.Off);
 					rightMotor.Backward(Speed, Impulse);
 					break;
 				case Steering.SlightLeft:
@@ -201,7 +201,7 @@ namespace FishFaceTX
 					tx.SetMotor((Ctr)leftMotor.ControllerNumber, (Mot)leftMotor.ConnectorNumber, Dir.Off);
 					break;
 				case Steering.StopRight:
-					tx.SetMotor((Ctr)leftMotor.ControllerNumber, (Mot)leftMotor.ConnectorNumber, Dir.Off);
+					tx.SetMotor((Ctr)rightMotor.ControllerNumber, (Mot)rightMotor.ConnectorNumber, Dir.Off);
 					leftMotor.Backward(Speed, Impulse);
 					break;
 				case Steering.BackRight:

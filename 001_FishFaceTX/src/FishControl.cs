@@ -240,9 +240,9 @@ namespace FishFaceTX
 			stateValue = Dir.Off;
 			RMotListe = new RobMotor[anzMot];
 			for(int i = 0; i < anzMot; i++){
-				// Member motors register with the same FishControl, so StartEvents starts their
-				// threads too.
-				RMotListe[i] = new RobMotor(fc, true, ctrId, RMotList[i].MotName, RMotList[i].MaxPos);
+				// Member motors register with the same FishControl, so with events on StartEvents
+				// starts their threads too.
+				RMotListe[i] = new RobMotor(fc, WithEvents, ctrId, RMotList[i].MotName, RMotList[i].MaxPos);
 				if(WithEvents){
 					RMotListe[i].WithEvents = true;
 					RMotListe[i].ChangedPosition += new RobMotor.Position(this.EventTrigger);

@@ -194,9 +194,9 @@ namespace FishFaceTX
       {
         Dir value;
 
-        // A motor commanded left reports Left before any switch is checked. With both switches
-        // closed, the left one wins.
-        if (actMotor.State == Dir.Left)
+        // A motor commanded left reports Left only once its left switch is closed. With both
+        // switches closed, the left one wins.
+        if (actMotor.State == Dir.Left && leftSensor.IsTrue)
         {
           value = Dir.Left;
         }

@@ -82,7 +82,7 @@ namespace TxExplorer
             fa[1, 2] = new FahrAuftrag(rSpur, SpeedFull, rSpur, SpeedFull);
             fa[2, 0] = new FahrAuftrag(vSpur, SpeedHalf, vSpur, SpeedFull);
             fa[2, 1] = new FahrAuftrag(rSpur, SpeedHalf, vSpur, SpeedHalf);
-            fa[2, 2] = new FahrAuftrag(rSpur, SpeedHalf, rSpur, SpeedFull);
+            fa[2, 2] = new FahrAuftrag(rSpur, SpeedFull, rSpur, SpeedHalf);
 
             // A failed open leaves the error text in the status label instead of ending startup.
             try

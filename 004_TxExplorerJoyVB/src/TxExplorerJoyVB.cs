@@ -84,7 +84,7 @@ namespace TxExplorerJoyVB
             fa[1, 2] = new FahrAuftrag(dRuck, SpeedFull, dRuck, SpeedFull);
             fa[2, 0] = new FahrAuftrag(dVor, SpeedHalf, dVor, SpeedFull);
             fa[2, 1] = new FahrAuftrag(dRuck, SpeedHalf, dVor, SpeedHalf);
-            fa[2, 2] = new FahrAuftrag(dRuck, SpeedHalf, dRuck, SpeedFull);
+            fa[2, 2] = new FahrAuftrag(dRuck, SpeedFull, dRuck, SpeedHalf);
             tx.OpenController("COM25");
             Action();
             tx.CloseController();

@@ -95,7 +95,7 @@ namespace TxExplorerVBdeLuxe
             fa[1, 2] = new FahrAuftrag(dRuck, SpeedFull, dRuck, SpeedFull);
             fa[2, 0] = new FahrAuftrag(dVor, SpeedHalf, dVor, SpeedFull);
             fa[2, 1] = new FahrAuftrag(dRuck, SpeedHalf, dVor, SpeedHalf);
-            fa[2, 2] = new FahrAuftrag(dRuck, SpeedHalf, dRuck, SpeedFull);
+            fa[2, 2] = new FahrAuftrag(dRuck, SpeedFull, dRuck, SpeedHalf);
             // joyGetPosEx needs dwSize and dwFlags set before the first call.
             ji.dwSize = (uint)Marshal.SizeOf(typeof(JoyInfoEx));
             ji.dwFlags = JoyReturnAll;

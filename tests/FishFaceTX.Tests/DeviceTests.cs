@@ -116,16 +116,26 @@ namespace FishFaceTX.Tests
 		public void LimitedMotor_RunsToItsEndSwitch()
 		{
 			LimitedMotor motor = new LimitedMotor(fc, true, Ctr.Main, Mot.M4, Unv.I4, Unv.I5);
-			int right = 0;
+			int left = 0, right = 0;
+			motor.LeftToTrue += delegate { left++; };
 			motor.RightToTrue += delegate { right++; };
 			Connect("");
+			motor.StartLeft();
+			fc.Pause(100);
+			Assert.Equal(Dir.Off, motor.ActualState);
+			Assert.Equal(0, left);
+			Write("COM4", "I4 1");
+			motor.WaitForDone();
+			WaitFor(() => left == 1);
+
+			Write("COM4", "");
 			motor.StartRight();
 			fc.Pause(100);
 			Write("COM4", "I5 1");
 			motor.WaitForDone();
 			Assert.Equal(Dir.Right, motor.ActualState);
 			WaitFor(() => right == 1);
-			Assert.Equal("M4 Right 512\nM4 Off\n", Err);
+			Assert.Equal("M4 Left 512\nM4 Off\nM4 Right 512\nM4 Off\n", Err);
 			fc.DisConnect();
 		}
 
@@ -203,6 +213,24 @@ namespace FishFaceTX.Tests
 			Assert.Equal("M1 Left 512\nM2 Left 512\nM1 Off\nM2 Off\nM1 Left 400\nM2 Right 400\nM2 Off\nM1 Off\n", Err);
 			right.ResetCounter();
 			Assert.Equal(0, right.ActualValue);
+			fc.DisConnect();
+		}
+
+		[Fact]
+		public void Drive2NXT_StopAndBackSteeringWorkBothMotors()
+		{
+			Drive2NXT drive = new Drive2NXT(fc, Ctr.Main, Mot.M1, Mot.M2);
+			Connect("");
+			drive.Backward();
+			drive.Backward(Steering.StopLeft, 400, 10);
+			drive.Backward();
+			drive.Backward(Steering.StopRight, 400, 10);
+			drive.Backward(Steering.BackLeft, 400, 10);
+			drive.Forward(Steering.BackLeft, 400, 10);
+			Assert.Equal("M1 Right 512\nM2 Right 512\nM1 Off\nM2 Right 400\nM2 Off\n"
+				+ "M1 Right 512\nM2 Right 512\nM2 Off\nM1 Right 400\nM1 Off\n"
+				+ "M2 Left 311\nM1 Right 400\nM1 Off\nM2 Off\n"
+				+ "M2 Right 311\nM1 Left 400\nM1 Off\nM2 Off\n", Err);
 			fc.DisConnect();
 		}
 	}

@@ -42,6 +42,8 @@ namespace FishFaceTX.Tests
 
 			Write("JOY0", "65535 32767 65535 0");
 			WaitFor(() => Err.Contains("M1 Right 262\nM2 Left 262\n"));
+			Write("JOY0", "65535 65535 0 0");
+			WaitFor(() => Err.Contains("M1 Right 512\nM2 Right 448\n"));
 			Write("COM25", "ESC 1");
 			WaitFor(() => Field<Label>(form, "lblHinweis").Text == "Das war's");
 			Close(form);
@@ -76,7 +78,7 @@ namespace FishFaceTX.Tests
 			WaitFor(() => Err.Contains("M1 Left 512\nM2 Left 448\n"));
 
 			Write("JOY0", "65535 65535 0 0");
-			WaitFor(() => Err.Contains("M1 Right 448\nM2 Right 512\n"));
+			WaitFor(() => Err.Contains("M1 Right 512\nM2 Right 448\n"));
 			Write("COM25", "ESC 1");
 			Assert.Null(Ended(t));
 		}
@@ -100,6 +102,8 @@ namespace FishFaceTX.Tests
 			WaitFor(() => Err.Contains("M1 Left 448\nM2 Right 448\n"));
 			WaitFor(() => Err.Contains("O7 Left"));
 			Assert.Equal("Helligkeitswert : 600", Field<Label>(form, "lblHell").Text);
+			Write("JOY0", "65535 65535 2048 0");
+			WaitFor(() => Err.Contains("M1 Right 504\nM2 Right 442\n"));
 
 			Write("JOY0", "32767 32767 0 2");
 			Thread.Sleep(300);
@@ -121,6 +125,8 @@ namespace FishFaceTX.Tests
 			Thread t = Start("TxExplorerVBdeLuxe");
 			WaitFor(() => Err.Contains("M1 Left 512\nM2 Left 448\n"));
 			WaitFor(() => Err.Contains("O7 Left"));
+			Write("JOY0", "65535 65535 0 0");
+			WaitFor(() => Err.Contains("M1 Right 512\nM2 Right 448\n"));
 
 			// Held over several passes, button 2 toggles the blinking once, on its release.
 			Write("JOY0", "0 0 0 2");
