@@ -40,7 +40,7 @@ namespace RadarTurm
 			tx.SetMotor(FishFaceTX.Mot.M1, FishFaceTX.Dir.Off);
 			
 			// Hochfahren
-			while (!(tx.Finish()))
+			while (!tx.Finish())
 			{
 				// Pos runs 0, 10, …, 100, so the bound 101 only needs to exceed 100. Each sweep
 				// gives 11 readings, and the ends 100 and 0 are each read twice when the direction
@@ -49,7 +49,7 @@ namespace RadarTurm
 				{
 					Distance(FishFaceTX.Dir.Right, Pos);
 				}
-				for (int Pos = 100; Pos >= 0; Pos += -SchrittWeite)
+				for (int Pos = 100; Pos >= 0; Pos -= SchrittWeite)
 				{
 					Distance(FishFaceTX.Dir.Left, Pos);
 				}

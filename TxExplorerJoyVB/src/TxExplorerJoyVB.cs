@@ -54,7 +54,7 @@ namespace TxExplorerJoyVB
         static extern uint joyGetPosEx(uint uJoyID, ref JoyInfoEx ji);
 
         static FishFace tx = new FishFace();
-        public struct FahrAuftrag // struct FahrAuftrag
+        public struct FahrAuftrag
         {
             public Dir rDir;
             public int rSpeed;
@@ -92,16 +92,14 @@ namespace TxExplorerJoyVB
 
         public static void Action()
         {
-            uint ist;
             // joyGetPosEx needs dwSize set before the call. Thirteen uints give 52 bytes.
             ji.dwSize = (uint)Marshal.SizeOf(typeof(JoyInfoEx));
             ji.dwFlags = JoyReturnAll;
 
             while (true)
             {
-                ist = joyGetPosEx(0, ref ji);
                 // Any nonzero result from joystick 0 ends the loop without touching the motors.
-                if (ist != JOYERR_NOERROR)
+                if (joyGetPosEx(0, ref ji) != JOYERR_NOERROR)
                 {
                     Console.Write("Kein JoyStick da");
                     break;

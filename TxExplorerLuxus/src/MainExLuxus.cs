@@ -74,7 +74,7 @@ namespace TxExplorerLuxus
     private static extern uint joyGetPosEx(uint uJoyID, ref JoyInfoEx ji);
     private JoyInfoEx ji = new JoyInfoEx();
 
-    const uint JOYERR_NOERROR = (0);
+    const uint JOYERR_NOERROR = 0;
     const uint JoyReturnButtons = 0x00000080; 
     const uint JoyReturnCentered = 0x00000400; 
     const uint JoyReturnPOV = 0x00000040; 
@@ -112,8 +112,7 @@ namespace TxExplorerLuxus
       // The loop runs on the UI thread until tx.Finish() returns true.
       while(!tx.Finish())
       {
-        bool JoyWerte = joyGetPosEx(0, ref ji) == JOYERR_NOERROR;
-        if (!JoyWerte)
+        if (joyGetPosEx(0, ref ji) != JOYERR_NOERROR)
         {
           lblStatus.Text = "Kein Joystick da";
           return;
@@ -128,9 +127,9 @@ namespace TxExplorerLuxus
         // The table speed times the throttle factor, plus 256. For example, full gives 8 * 32 +
         // 256 = 512, half gives 6 * 32 + 256 = 448, and off always gives 256.
         tx.SetMotor(mRechteRaupe, fa[xIndex,yIndex].rDir,
-                                 (fa[xIndex,yIndex].rSpeed * (speed))  + 256);
+                                 fa[xIndex,yIndex].rSpeed * speed + 256);
         tx.SetMotor(mLinkeRaupe , fa[xIndex,yIndex].lDir,
-                                 (fa[xIndex,yIndex].lSpeed * (speed))  + 256);
+                                 fa[xIndex,yIndex].lSpeed * speed + 256);
         if ((ji.dwButtons & 2) != 0)
         { 
           // Polls until button 2 is released, so one press toggles the blue light exactly once

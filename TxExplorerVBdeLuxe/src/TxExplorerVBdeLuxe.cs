@@ -19,9 +19,6 @@ namespace TxExplorerVBdeLuxe
 
             public FahrAuftrag(Dir rD, int rS, Dir lD, int lS)
             {
-                // This zeroes every field first, so the struct is fully assigned before the
-                // parameters are copied in.
-                this = new FahrAuftrag(); // Initialisierung Default-Ctor
                 rDir = rD;
                 rSpeed = rS;
                 lDir = lD;
@@ -59,7 +56,7 @@ namespace TxExplorerVBdeLuxe
         private const int LampenAn = 555;
         private const int LampenAus = 500;
 
-        private static FishFaceTX.FishFace tx = new FishFaceTX.FishFace();
+        private static FishFace tx = new FishFace();
         /// <summary>
         /// The array is indexed [x, y] from the stick position, giving direction and base speed for
         /// each track.
@@ -114,7 +111,7 @@ namespace TxExplorerVBdeLuxe
             {
                 // A nonzero result means no joystick could be read, so the loop ends without
                 // touching the motors.
-                if (joyGetPosEx(0, ref ji) != 0)
+                if (joyGetPosEx(0, ref ji) != JOYERR_NOERROR)
                 {
                     Console.Write("Kein JoyStick da");
                     break;
@@ -122,16 +119,16 @@ namespace TxExplorerVBdeLuxe
                 // Dividing the 0..65535 axis range by 29000 and rounding gives an index of 0, 1 or
                 // 2, so only the first three rows and columns of fa are reached. For example,
                 // 32768 gives 1 and 65535 gives 2.
-                int x = checked((int)Math.Round(ji.dwXpos / 29000.0));
-                int y = checked((int)Math.Round(ji.dwYpos / 29000.0));
+                int x = (int)Math.Round(ji.dwXpos / 29000.0);
+                int y = (int)Math.Round(ji.dwYpos / 29000.0);
                 // This maps the throttle inversely to 32..0. Z=0 gives 32, and Z=65535 gives
                 // 32-32=0.
-                int z = checked((int)Math.Round(32 - ji.dwZpos / 2048.0)); // 2 ^ 16 / 32 == 2048
+                int z = (int)Math.Round(32 - ji.dwZpos / 2048.0); // 2 ^ 16 / 32 == 2048
 
                 // The motor value is speed times throttle plus 256. For example, SpeedFull 8 with
                 // z=32 gives 512, and any speed with z=0 gives 256.
-                tx.SetMotor(mRechteRaupe, fa[x, y].rDir, checked(fa[x, y].rSpeed * z + 256));
-                tx.SetMotor(mLinkeRaupe, fa[x, y].lDir, checked(fa[x, y].lSpeed * z + 256));
+                tx.SetMotor(mRechteRaupe, fa[x, y].rDir, fa[x, y].rSpeed * z + 256);
+                tx.SetMotor(mLinkeRaupe, fa[x, y].lDir, fa[x, y].lSpeed * z + 256);
                 if ((ji.dwButtons & 2) > 0)
                 {
                     // This polls every 55 ms until button 2 is released, so one press toggles
@@ -141,7 +138,7 @@ namespace TxExplorerVBdeLuxe
                         tx.Pause(55);
                         joyGetPosEx(0, ref ji);
                     } while ((ji.dwButtons & 2) > 0);
-                    Blinken = (Blinken != true);
+                    Blinken = !Blinken;
                 }
                 int Licht = tx.GetAnalog(uPhotoW);
                 // The gap between LampenAus and LampenAn is a hysteresis band. Readings from 500
