@@ -96,8 +96,8 @@ namespace FishFaceTX
     /// <summary>
     /// Constructor.
     /// </summary>
-    /// <param name="controllerId">controller switch 0..4.</param>
-    /// <param name="inputName">the concerned input</param>
+    /// <param name="ctrId">controller switch 0..4.</param>
+    /// <param name="InputName">the concerned input</param>
     public AnalogInput(FishControl fc, Ctr ctrId, Unv InputName)
       : this(fc, false, ctrId, InputName)
     {
@@ -107,8 +107,8 @@ namespace FishFaceTX
     /// Constructor with events.
     /// </summary>
     /// <param name="WithEvents">The device is running with events</param>
-    /// <param name="controllerId">controller switch 0..4.</param>
-    /// <param name="inputName">the concerned input</param>
+    /// <param name="ctrId">controller switch 0..4.</param>
+    /// <param name="InputName">the concerned input</param>
     public AnalogInput(FishControl fc, bool WithEvents, Ctr ctrId, Unv InputName)
       : base(fc, WithEvents, (int)ctrId, (int)InputName)
     {
@@ -324,8 +324,8 @@ namespace FishFaceTX
     /// <summary>
     /// Constructor.
     /// </summary>
-    /// <param name="controllerId">controller switch 0..4.</param>
-    /// <param name="inputName">the concerned input</param>
+    /// <param name="ctrId">controller switch 0..4.</param>
+    /// <param name="InputName">the concerned input</param>
     public A10VInput(FishControl fc, Ctr ctrId, Unv InputName)
       : this(fc, false, ctrId, InputName)
     {
@@ -335,8 +335,8 @@ namespace FishFaceTX
     /// Constructor with events.
     /// </summary>
     /// <param name="WithEvents">The device is running with events</param>
-    /// <param name="controllerId">controller switch 0..4.</param>
-    /// <param name="inputName">the concerned input</param>
+    /// <param name="ctrId">controller switch 0..4.</param>
+    /// <param name="InputName">the concerned input</param>
     public A10VInput(FishControl fc, bool WithEvents, Ctr ctrId, Unv InputName)
       : base(fc, WithEvents, ctrId, InputName)
     {
@@ -393,8 +393,8 @@ namespace FishFaceTX
     /// <summary>
     /// Constructor.
     /// </summary>
-    /// <param name="controllerId">controller switch 0..4.</param>
-    /// <param name="inputName">the concerned input</param>
+    /// <param name="ctrId">controller switch 0..4.</param>
+    /// <param name="InputName">the concerned input</param>
     public A5KInput(FishControl fc, Ctr ctrId, Unv InputName)
       : this(fc, false, ctrId, InputName)
     {
@@ -404,8 +404,8 @@ namespace FishFaceTX
     /// Constructor with events.
     /// </summary>
     /// <param name="WithEvents">The device is running with events</param>
-    /// <param name="controllerId">controller switch 0..4.</param>
-    /// <param name="inputName">the concerned input</param>
+    /// <param name="ctrId">controller switch 0..4.</param>
+    /// <param name="InputName">the concerned input</param>
     public A5KInput(FishControl fc, bool WithEvents, Ctr ctrId, Unv InputName)
       : base(fc, WithEvents, ctrId, InputName)
     {
@@ -506,8 +506,8 @@ namespace FishFaceTX
     /// <summary>
     /// Constructor.
     /// </summary>
-    /// <param name="controllerId">controller switch 0..4.</param>
-    /// <param name="inputName">the concerned input</param>
+    /// <param name="ctrId">controller switch 0..4.</param>
+    /// <param name="InputName">the concerned input</param>
     public DistanceSensor(FishControl fc, Ctr ctrId, Unv InputName)
       : this(fc, false, ctrId, InputName)
     {
@@ -517,8 +517,8 @@ namespace FishFaceTX
     /// Constructor with events.
     /// </summary>
     /// <param name="WithEvents">The device is running with events</param>
-    /// <param name="controllerId">controller switch 0..4.</param>
-    /// <param name="inputName">the concerned input</param>
+    /// <param name="ctrId">controller switch 0..4.</param>
+    /// <param name="InputName">the concerned input</param>
     public DistanceSensor(FishControl fc, bool WithEvents, Ctr ctrId, Unv InputName)
       : base(fc, WithEvents, ctrId, InputName)
     {

@@ -29,10 +29,10 @@ namespace FishFaceTX
     /// <summary>
     /// Constructor.
     /// </summary>
-    /// <param name="controllerId">controller switch 0..4.</param>
-    /// <param name="inputName">the concerned input</param>
-    public CounterInput(FishControl fc, Ctr devId, Cnt CounterName)
-      : this(fc, false, devId, CounterName)
+    /// <param name="ctrId">controller switch 0..4.</param>
+    /// <param name="CounterName">the concerned counter</param>
+    public CounterInput(FishControl fc, Ctr ctrId, Cnt CounterName)
+      : this(fc, false, ctrId, CounterName)
     {
     }
 
@@ -40,8 +40,8 @@ namespace FishFaceTX
     /// Constructor with events.
     /// </summary>
     /// <param name="WithEvents">The device is running with events</param>
-    /// <param name="controllerId">controller switch 0..4.</param>
-    /// <param name="inputName">the concerned input</param>
+    /// <param name="ctrId">controller switch 0..4.</param>
+    /// <param name="CounterName">the concerned counter</param>
     public CounterInput(FishControl fc, bool WithEvents, Ctr ctrId, Cnt CounterName)
       : base(fc, WithEvents, (int)ctrId, (int)CounterName)
     {

@@ -129,11 +129,11 @@ namespace FishFaceTX
 
 	public class D5KInput : BinaryInput
 	{
-		public D5KInput (FishFaceTX.FishControl fc, Ctr ctrId, Unv InputName) : this(fc, false, ctrId, InputName)
+		public D5KInput (FishControl fc, Ctr ctrId, Unv InputName) : this(fc, false, ctrId, InputName)
 		{
 		}
 
-		public D5KInput (FishFaceTX.FishControl fc, bool WithEvents, Ctr ctrId, Unv InputName) : base(fc, WithEvents, ctrId, InputName)
+		public D5KInput (FishControl fc, bool WithEvents, Ctr ctrId, Unv InputName) : base(fc, WithEvents, ctrId, InputName)
 		{
 			deviceType = "D5K";
 		}
@@ -149,33 +149,33 @@ namespace FishFaceTX
 
 		public class PushButton : D5KInput
 		{
-		public PushButton (FishFaceTX.FishControl fc, Ctr ctrId, Unv InputName) : this(fc, false, ctrId, InputName)
+		public PushButton (FishControl fc, Ctr ctrId, Unv InputName) : this(fc, false, ctrId, InputName)
 		{
 		}
 
-		public PushButton (FishFaceTX.FishControl fc, bool WithEvents, Ctr ctrId, Unv InputName) :	base(fc, WithEvents, ctrId, InputName)
+		public PushButton (FishControl fc, bool WithEvents, Ctr ctrId, Unv InputName) :	base(fc, WithEvents, ctrId, InputName)
 		{
 		}
 		}
 
 		public class PhotoTransistor : D5KInput
 		{
-			public PhotoTransistor (FishFaceTX.FishControl fc, Ctr ctrId, Unv InputName) : this(fc, false, ctrId, InputName)
+			public PhotoTransistor (FishControl fc, Ctr ctrId, Unv InputName) : this(fc, false, ctrId, InputName)
 		{
 		}
 
-		public PhotoTransistor (FishFaceTX.FishControl fc, bool WithEvents, Ctr ctrId, Unv InputName) : base(fc, WithEvents, ctrId, InputName)
+		public PhotoTransistor (FishControl fc, bool WithEvents, Ctr ctrId, Unv InputName) : base(fc, WithEvents, ctrId, InputName)
 		{
 		}
 		}
 
 		public class ReedContact : D5KInput
 		{
-			public ReedContact (FishFaceTX.FishControl fc, Ctr ctrId, Unv InputName) : this(fc, false, ctrId, InputName)
+			public ReedContact (FishControl fc, Ctr ctrId, Unv InputName) : this(fc, false, ctrId, InputName)
 		{
 		}
 
-		public ReedContact (FishFaceTX.FishControl fc, bool WithEvents, Ctr ctrId, Unv InputName) : base(fc, WithEvents, ctrId, InputName)
+		public ReedContact (FishControl fc, bool WithEvents, Ctr ctrId, Unv InputName) : base(fc, WithEvents, ctrId, InputName)
 		{
 		}
 	}

@@ -14,8 +14,8 @@ namespace FishFaceTX
     /// <summary>
     /// Constructor.
     /// </summary>
-    /// <param name="controllerId">controller switch 0..4.</param>
-    /// <param name="inputName">the concerned input</param>
+    /// <param name="ctrId">controller switch 0..4.</param>
+    /// <param name="OutputName">the concerned output</param>
     public DualOutput(FishControl fc, Ctr ctrId, Mot OutputName)
       : this(fc, false, ctrId, OutputName)
     {
@@ -25,8 +25,8 @@ namespace FishFaceTX
     /// Constructor with events.
     /// </summary>
     /// <param name="WithEvents">The device is running with events</param>
-    /// <param name="controllerId">controller switch 0..4.</param>
-    /// <param name="inputName">the concerned input</param>
+    /// <param name="ctrId">controller switch 0..4.</param>
+    /// <param name="OutputName">the concerned output</param>
     public DualOutput(FishControl fc, bool WithEvents, Ctr ctrId, Mot OutputName)
       : base(fc, WithEvents, (int)ctrId, (int)OutputName)
     {
@@ -151,8 +151,8 @@ namespace FishFaceTX
     /// <summary>
     /// Constructor.
     /// </summary>
-    /// <param name="controllerId">controller switch 0..4.</param>
-    /// <param name="inputName">the concerned input</param>
+    /// <param name="ctrId">controller switch 0..4.</param>
+    /// <param name="MotName">the concerned motor</param>
     public Motor(FishControl fc, Ctr ctrId, Mot MotName)
       : this(fc, false, ctrId, MotName)
     {
@@ -162,8 +162,8 @@ namespace FishFaceTX
     /// Constructor with events.
     /// </summary>
     /// <param name="WithEvents">The device is running with events</param>
-    /// <param name="controllerId">controller switch 0..4.</param>
-    /// <param name="inputName">the concerned input</param>
+    /// <param name="ctrId">controller switch 0..4.</param>
+    /// <param name="MotName">the concerned motor</param>
     public Motor(FishControl fc, bool WithEvents, Ctr ctrId, Mot MotName)
       : base(fc, ctrId, MotName)
     {

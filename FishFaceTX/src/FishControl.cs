@@ -14,9 +14,9 @@ namespace FishFaceTX
 		public Mot MotName;
 		public int MaxPos;
 		
-		public RobData(Mot MotNr, int MaxPos)
+		public RobData(Mot MotName, int MaxPos)
 		{
-			this.MotName = MotNr;
+			this.MotName = MotName;
 			this.MaxPos = MaxPos;
 		}
 	}
@@ -265,7 +265,7 @@ namespace FishFaceTX
 		}
 		#endregion
 		
-		#region Methodes
+		#region Methods
 		
 		/// <summary>
 		/// Runs on a member motor's thread. Every report rebuilds the whole array, so listeners see
@@ -284,7 +284,7 @@ namespace FishFaceTX
                 }
 		}
 		
-		#region Inherited Methodes
+		#region Inherited Methods
 		public override string ConnectorName {
 			get {
 				return deviceType;

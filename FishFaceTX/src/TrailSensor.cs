@@ -120,7 +120,7 @@ namespace FishFaceTX
 			}
 		#endregion
 		#endregion
-		#region Mehods
+		#region Methods
 		#region Konstruktoren
 		public TrailSensor(FishControl fc, Ctr ctrId, Unv TrackLeft, Unv TrackRight) : this(fc, false, ctrId, TrackLeft, TrackRight)
 		{
