@@ -118,8 +118,8 @@ namespace TxExplorer
                 }
                 else
                 {
-                    // Stick axes divide into three bands (0, 1, 2) used as the fa indices; a
-                    // reading of 58000 or more would give index 3 and overflow the table.
+                    // Stick axes divide into three bands (0, 1, 2) used as the fa indices; an axis
+                    // ends at 65535, so readings from 58000 up still give 2.
                     int x = (int)(ji.dwXpos / 29000);
                     int y = (int)(ji.dwYpos / 29000);
                     // Throttle maps to a factor of 32 down to 1 as dwZpos rises; a reading of
