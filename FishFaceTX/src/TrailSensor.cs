@@ -93,22 +93,22 @@ namespace FishFaceTX
 		public bool IsLeft
 		{
 			get{
-				return (trackLeft.IsTrue && trackRight.IsFalse) ? true : false;
+				return trackLeft.IsTrue && trackRight.IsFalse;
 				}
 			}
 		public bool IsRight{
 			get{
-				return (trackLeft.IsFalse && trackRight.IsTrue) ? true : false;
+				return trackLeft.IsFalse && trackRight.IsTrue;
 				}
 			}
 		public bool IsOnTrail{
 			get{
-				return (trackLeft.IsFalse && trackRight.IsFalse) ? true : false;
+				return trackLeft.IsFalse && trackRight.IsFalse;
 				}
 			}
 		public bool IsOffTrail{
 			get{
-				return (trackLeft.IsTrue && trackRight.IsTrue) ? true : false;
+				return trackLeft.IsTrue && trackRight.IsTrue;
 				}
 			}
 		public TrailState TrailPosition{
